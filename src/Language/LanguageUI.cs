@@ -1,0 +1,6 @@
+namespace DTU.Language
+{
+    internal class LanguageUI : LanguageBase
+    {
+    }
+}
