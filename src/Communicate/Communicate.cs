@@ -14,7 +14,7 @@ using System.IO.Ports;
 using System.Text;
 using System.Threading;
 using DTU.Common;
-using DTU.Common.Helper;
+using static DTU.Common.Helper;
 using DTU.Language;
 using DTU.Protocol;
 

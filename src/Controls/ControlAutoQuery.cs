@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 
-using DTU.Common.Helper;
+using static DTU.Common.Helper;
 using DTU.Language;
 using DTU.Scheme;
 

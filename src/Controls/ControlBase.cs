@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using DTU.Common.Helper;
+using static DTU.Common.Helper;
 using DTU.Scheme;
 
 namespace DTU.Controls

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Threading;
-using DTU.Common.Helper;
+using static DTU.Common.Helper;
 using DTU.Communicate;
 using DTU.Common;
 using DTU.Language;
