@@ -1,7 +1,7 @@
 using DTU.Common;
 using DTU.Controls;
 using DTU.JsonData;
-using DTU.JsonData.JsonDTU;
+using static DTU.JsonData.JsonDTU;
 using DTU.Language;
 using DTU.Protocol;
 using DTU.Scheme;
@@ -107,10 +107,10 @@ namespace DTU
                         ControlBase control = CreateControl(group.UIType, group.CommandList, mScheme.ComboBoxScheme);
                         if (control != null)
                         {
-                            control.Visible = false;
                             control.Dock = DockStyle.Fill;
 
                             panelShow.Controls.Add(control);
+                            control.Visible = false;
                             listBoxGroup.Items.Add(group.GroupName);
                             mControls.Add(group.GroupName, control);
                         }
@@ -674,13 +674,12 @@ namespace DTU
                 { return; }
             }
 
-            new Thread((obj) =>
+            // Posted, not run from a thread: Mono reports no Invoke required while Load runs, so
+            // an Invoke from a thread started here could run the load on that thread.
+            BeginInvoke(new MethodInvoker(delegate
             {
-                Invoke(new MethodInvoker(delegate
-                {
-                    LoadScheme(obj.ToString());
-                }));
-            }) { IsBackground = true }.Start(projectFile);
+                LoadScheme(projectFile);
+            }));
         }
 
         private void ListBoxGroup_SelectedIndexChanged(object sender, EventArgs e)

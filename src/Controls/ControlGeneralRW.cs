@@ -128,13 +128,13 @@ namespace DTU.Controls
             {
                 if (!mRows.ContainsKey(item.Code))
                 {
-                    dataGridViewCmds.Rows.Add(item.Name, String.Empty, item.Remark);
+                    DataGridViewCell dataCell = new DataGridViewTextBoxCell { Value = String.Empty };
                     if (item.EditorFormat == "1")
                     {
                         int limit = -1;
                         if (int.TryParse(item.ValueLimit, out limit) && limit > -1)
                         {
-                            (dataGridViewCmds.Rows[dataGridViewCmds.RowCount - 1].Cells[1] as DataGridViewTextBoxCell).MaxInputLength = limit;
+                            (dataCell as DataGridViewTextBoxCell).MaxInputLength = limit;
                         }
                     }
                     else if (item.EditorFormat == "2")
@@ -143,7 +143,7 @@ namespace DTU.Controls
                         dgvCbb.Items.AddRange(GetComboBoxItems(item.ValueLimit));
                         dgvCbb.DisplayStyle = DataGridViewComboBoxDisplayStyle.Nothing;
                         dgvCbb.FlatStyle = FlatStyle.Popup;
-                        dataGridViewCmds.Rows[dataGridViewCmds.RowCount - 1].Cells[1] = dgvCbb;
+                        dataCell = dgvCbb;
                     }
                     else if (item.EditorFormat == "3")
                     {
@@ -154,8 +154,13 @@ namespace DTU.Controls
                             dgvNud.Minimum = int.Parse(limits[0]);
                             dgvNud.Maximum = int.Parse(limits[1]);
                         }
-                        dataGridViewCmds.Rows[dataGridViewCmds.RowCount - 1].Cells[1] = dgvNud;
+                        dataCell = dgvNud;
                     }
+                    // The row gets its cells before it joins the grid: Mono's cell indexer inserts a
+                    // cell instead of replacing one.
+                    DataGridViewRow row = (DataGridViewRow)dataGridViewCmds.RowTemplate.Clone();
+                    row.Cells.AddRange(new DataGridViewTextBoxCell { Value = item.Name }, dataCell, new DataGridViewTextBoxCell { Value = item.Remark });
+                    dataGridViewCmds.Rows.Add(row);
                     dataGridViewCmds.Rows[dataGridViewCmds.RowCount - 1].Cells[1].Style.BackColor = Color.MistyRose;
 
                     dataGridViewCmds.Rows[dataGridViewCmds.RowCount - 1].Tag = item;
