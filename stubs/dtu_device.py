@@ -67,8 +67,6 @@ def serve(fd):
 def read_exact(fd, count, timeout):
     data, end = b"", time.time() + timeout
     while len(data) < count and time.time() < end:
-        if os.get_blocking(fd):
-            os.set_blocking(fd, False)
         try:
             data += os.read(fd, count - len(data))
         except BlockingIOError:
@@ -95,6 +93,7 @@ def read_block(fd, first):
 
 def boot(fd, out):
     """Receive one file as ProtocolYMODEM sends it and write it, cut to its size, to out."""
+    os.set_blocking(fd, False)
     header = None
     while header is None:
         os.write(fd, bytes([C]))

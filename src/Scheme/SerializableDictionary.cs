@@ -9,7 +9,6 @@ using System.Xml.Serialization;
 
 namespace DTU.Scheme
 {
-    [XmlRoot("Dictionary")]
     public class SerializableDictionary<TKey, TValue> : Dictionary<TKey, TValue>, IXmlSerializable
     {
         public XmlSchema GetSchema()
