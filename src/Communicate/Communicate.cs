@@ -88,8 +88,9 @@ namespace DTU.Communicate
         /// </summary>
         public void SetPort(string portName, int baudRate, Parity parity, int dataBits, StopBits stopBits)
         {
-            // The settings only take effect when the port is opened next, because Open does
-            // nothing if the port is already open.
+            // An open port is closed first, as its name can't change while it is open; the
+            // settings take effect when the next request opens it again.
+            Close();
             mrPort.PortName = portName;
             mrPort.BaudRate = baudRate;
             mrPort.Parity = parity;
@@ -256,7 +257,7 @@ namespace DTU.Communicate
                 List<byte> sendlist = new List<byte>();
                 sendlist.AddRange(pBytes);
                 WritePort(sendlist);
-                return true;
+                return ErrorMessage != ErrorMessage.WRITE_FAILED;
             }
             return false;
         }
@@ -285,8 +286,11 @@ namespace DTU.Communicate
         {
             var time = DateTime.Now;
             // Listeners run asynchronously, so the timestamp is taken at the call, not when a
-            // handler runs, and the caller never blocks on logging.
-            MessageReceived?.BeginInvoke(time, pType, pMessage, null, null);
+            // handler runs, and the caller never blocks on logging. BeginInvoke takes one target
+            // at a time, so each listener is started on its own.
+            if (MessageReceived != null)
+                foreach (MessageEventHandler handler in MessageReceived.GetInvocationList())
+                    handler.BeginInvoke(time, pType, pMessage, null, null);
         }
 
 

@@ -105,8 +105,11 @@ namespace DTU.Tests
             using (FormMain main = StartMain(device.Link))
             {
                 Assert.False(Get<ToolStripButton>(main, "toolStripButtonIntoSetup").Enabled);
+                List<string> heard = new List<string>();
+                Get<Communicate.Communicate>(main, "mComm").MessageReceived += (time, type, message) => heard.Add(message);
                 Click(main, "ToolStripButtonOpen_Click");
                 PumpUntilLogged(main, $"Port({device.Link}) opened");
+                Pump(() => heard.Contains($"Port({device.Link}) opened"));
                 Assert.True(Get<ToolStripButton>(main, "toolStripButtonIntoSetup").Enabled);
                 Assert.False(Get<ToolStripButton>(main, "toolStripButtonOpen").Enabled);
                 Click(main, "ToolStripButtonClose_Click");
