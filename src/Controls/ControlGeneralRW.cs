@@ -238,7 +238,7 @@ namespace DTU.Controls
             {
                 mSrvNoRow = mRows[mCmds[0].Code];
                 int comboCount = (mSrvNoRow.Cells[1] as DataGridViewComboBoxCell).Items.Count;
-                if ((comboCount == 1 && mCmds.Count != 5) || (comboCount >= 1 && mCmds.Count != 5 + comboCount * 2))
+                if ((comboCount == 1 && mCmds.Count != 5) || (comboCount > 1 && mCmds.Count != 5 + comboCount * 2))
                 {
                     return;
                 }
@@ -261,7 +261,11 @@ namespace DTU.Controls
             {
                 return;
             }
-            RefreshServer(Convert.ToInt32(mSrvNoRow.Cells[1].Value));
+            int srvNo;
+            if (int.TryParse((mSrvNoRow.Cells[1].Value ?? string.Empty).ToString(), out srvNo))
+            {
+                RefreshServer(srvNo);
+            }
         }
 
         protected override void dataGridViewCmds_EditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
@@ -270,6 +274,13 @@ namespace DTU.Controls
             int cellIndex = dataGridViewCmds.CurrentCell.ColumnIndex;
             if (cellIndex != 1 || rowIndex != 0)
             {
+                // The grid shares one combo box among its cells, so another cell's editor must
+                // not keep the server count's handler.
+                if (mComboBox != null)
+                {
+                    mComboBox.SelectedIndexChanged -= new EventHandler(comboBox_SelectedIndexChanged);
+                    mComboBox = null;
+                }
                 return;
             }
             if (dataGridViewCmds.Rows[rowIndex].Cells[cellIndex] is DataGridViewComboBoxCell && mComboBox != e.Control)
@@ -286,8 +297,8 @@ namespace DTU.Controls
 
         private void comboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
-            int srvNo = int.Parse((mComboBox.Text ?? "0").ToString());
-            if (srvNo == mSrvNo)
+            int srvNo;
+            if (!int.TryParse(mComboBox.Text, out srvNo) || srvNo == mSrvNo)
             {
                 return;
             }

@@ -142,6 +142,23 @@ namespace DTU.Tests
             page.SetData(new Dictionary<string, string> { { "srvnum", "1" } });
             Assert.Equal(new[] { "srvnum", "srv_addr", "srv_port", "srv_hb", "srv_hbdata" },
                 grid.Rows.Cast<DataGridViewRow>().Select(r => ((CommandItem)r.Tag).Code));
+
+            // A count that is cleared, or empty as in a file exported before a read, changes no rows.
+            using (Show(page))
+            {
+                grid.CurrentCell = grid.Rows[0].Cells[1];
+                grid.BeginEdit(true);
+                ((ComboBox)grid.EditingControl).SelectedIndex = -1;
+                Assert.Equal(5, grid.RowCount);
+                page.ImportParameters(new Dictionary<string, string> { { "srvnum", "" } });
+                Assert.Equal(5, grid.RowCount);
+            }
+
+            // A template for one server only lists just "1" and its four rows.
+            List<ComboBoxGroup> one = new List<ComboBoxGroup> { new ComboBoxGroup { GroupName = "ServerCount", ComboBoxItems = { "1" } } };
+            page = new ControlGeneralRWForServer(Commands("Server Settings").GetRange(0, 5), one);
+            page.SetData(new Dictionary<string, string> { { "srvnum", "1" } });
+            Assert.Equal(5, Grid(page).RowCount);
         }
 
         [Fact]
