@@ -346,7 +346,7 @@ namespace DTU.Protocol
                         case ProcessStatus.SEND_DATA:
                             {
                                 SendCustomMessage(CustomMessage.NOTE, String.Format(LanguageService.GetLanguageString("Send block: {0}..."), nCounterNum));
-                                SetProgressStep.Invoke(nCounterNum, nSum);
+                                SendProgressStep(nCounterNum, nSum);
                                 if (!Comm.WriteBytes(sendbytes.ToArray()))
                                     loop = false;
                                 sendstatus = ProcessStatus.WAIT_DATA_ACK;
@@ -417,6 +417,11 @@ namespace DTU.Protocol
                                             sendstatus = ProcessStatus.CANCEL;
                                         break;
 
+                                    case 3://error
+                                        loop = false;
+                                        result = -3;
+                                        return;
+
                                     case 6:
                                         sendstatus = ProcessStatus.PROC_FINISH;
                                         break;
@@ -451,7 +456,7 @@ namespace DTU.Protocol
                 else
                 {
                     SendCustomMessage(CustomMessage.ERROR, LanguageService.GetLanguageString("Upgrade failed!"));
-                    SetProgressStep.Invoke(0, 1);
+                    SendProgressStep(0, 1);
                 }
             }
         }

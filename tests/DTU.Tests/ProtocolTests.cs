@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Ports;
 using System.Text;
+using System.Threading;
 using DTU.JsonData;
 using DTU.Protocol;
 using Xunit;
@@ -70,6 +71,29 @@ namespace DTU.Tests
                 Assert.Equal(ErrorMessage.OVER_TIME, comm.ErrorMessage);
                 comm.Close();
             }
+        }
+
+        [Fact]
+        public void AnUpgradeNeedsNoProgressListener()
+        {
+            string output = Path.GetTempFileName();
+            List<string> log = new List<string>();
+            using (Device device = StartDevice("--boot " + output))
+            {
+                ProtocolYMODEM ymodem = new ProtocolYMODEM { UpgradePacket = new byte[] { 1, 2, 3 }, UpgradePacketName = "fw.bin" };
+                ymodem.MessageReceived += (time, type, message) => log.Add(message);
+                Communicate.Communicate comm = new Communicate.Communicate(ymodem);
+                comm.SetPort(device.Link, 115200, Parity.None, 8, StopBits.One);
+                ymodem.Comm = comm;
+                ymodem.SendYmodem();
+                Assert.Equal("Upgrade successfully!", log[log.Count - 1]);
+
+                new Thread(() => { Thread.Sleep(500); ymodem.StopUpgrade = true; }).Start();
+                ymodem.SendYmodem();
+                Assert.Equal("Upgrade failed!", log[log.Count - 1]);
+                comm.Close();
+            }
+            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(output));
         }
     }
 }
