@@ -94,19 +94,26 @@ namespace DTU.Language
                     return;
                 for (int i = 0; i < doc.DocumentElement.ChildNodes.Count; i++)
                 {
+                    // Comments and other nodes that are not elements are skipped, at every level.
                     XmlElement ele = doc.DocumentElement.ChildNodes[i] as XmlElement;
+                    if (ele == null)
+                        continue;
                     if (ele.Name == "Languages")
                     {
                         this.Languages.Clear();
                         for (int ii = 0; ii < ele.ChildNodes.Count; ii++)
                         {
                             XmlElement objEle = ele.ChildNodes[ii] as XmlElement;
-                            if (objEle.ChildNodes.Count <= typeof(LanguageInfo).GetProperties().Length)
+                            if (objEle == null)
+                                continue;
+                            if (objEle.SelectNodes("*").Count <= typeof(LanguageInfo).GetProperties().Length)
                             {
                                 LanguageInfo obj = new LanguageInfo();
                                 for (int iii = 0; iii < objEle.ChildNodes.Count; iii++)
                                 {
                                     XmlElement inObjEle = objEle.ChildNodes[iii] as XmlElement;
+                                    if (inObjEle == null)
+                                        continue;
                                     PropertyInfo info = obj.GetType().GetProperty(inObjEle.Name);
                                     if (info != null)
                                         info.SetValue(obj, inObjEle.InnerText, null);

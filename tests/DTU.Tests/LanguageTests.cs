@@ -30,7 +30,7 @@ namespace DTU.Tests
                 "<LanguageType><DefaultLanguage>French</DefaultLanguage></LanguageType>");
             File.WriteAllText(Path.Combine(folder, "Language", "LanguageUI.xml"),
                 "<LanguageUI><Languages>" +
-                "<LanguageInfo><ID>Upgrade failed!</ID><French>Échec de la mise à jour</French></LanguageInfo>" +
+                "<LanguageInfo><ID>Upgrade failed!</ID><French>Échec de la mise à jour</French></LanguageInfo><!-- the send dialog -->" +
                 "<LanguageInfo><ID>Send Cmd</ID><French>Envoyer</French></LanguageInfo>" +
                 "</Languages></LanguageUI>");
             string current = Directory.GetCurrentDirectory();
