@@ -684,7 +684,10 @@ namespace DTU
 
         private void ListBoxGroup_SelectedIndexChanged(object sender, EventArgs e)
         {
-            string group = listBoxGroup.SelectedItem.ToString();
+            // Clearing the list for another project leaves no selection, or one already gone.
+            string group = listBoxGroup.SelectedItem?.ToString();
+            if (group == null || !mControls.ContainsKey(group))
+            { return; }
             if (!mControls[group].Visible)
             {
                 mControls[group].Visible = true;
@@ -709,6 +712,7 @@ namespace DTU
                 listViewLog.SelectedItems[0].SubItems[1].Text,
                 listViewLog.SelectedItems[0].SubItems[2].Text);
             frmDetail.ShowDialog();
+            frmDetail.Dispose();
         }
 
         private void ToolStripButtonPort_Click(object sender, EventArgs e)
@@ -896,8 +900,8 @@ namespace DTU
             { return; }
 
             mComm.CommProtocol = mUpgradeProtocol;
-            if (mUpgradeForm.ShowDialog() != DialogResult.OK)
-            { mComm.CommProtocol = mDTUProtocol; }
+            mUpgradeForm.ShowDialog();
+            mComm.CommProtocol = mDTUProtocol;
         }
 
         private IContainer components = null;
