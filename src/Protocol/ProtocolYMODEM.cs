@@ -25,7 +25,6 @@ namespace DTU.Protocol
         }
         bool IProtocol.ReceiveEnd(ref List<byte> frame, ref string msg)
         {
-            bool result = false;
             try
             {
                 if (frame.Count < 1)
@@ -46,7 +45,7 @@ namespace DTU.Protocol
                 }
             }
             catch { }
-            return result;
+            return false;
         }
 
         #region 自有方法
@@ -212,25 +211,23 @@ namespace DTU.Protocol
                                 sendbytes.Add((byte)nCounterNum);
 
                                 //3.1's complement block number
-                                sendbytes.Add((byte)(255 - (byte)nCounterNum));
+                                sendbytes.Add((byte)(255 - nCounterNum));
 
                                 //4.FileName
                                 sendbytes.AddRange(Encoding.ASCII.GetBytes(this.UpgradePacketName));
-                                sendbytes.Add(0);
+                                sendbytes.Add((byte)MarkChars.NUL);
 
                                 //5.FileSize
-                                int nfilesize = UpgradePacket.Length;
-                                string szfilesize = nfilesize.ToString();
-                                sendbytes.AddRange(Encoding.ASCII.GetBytes(szfilesize));
-                                sendbytes.Add(0);
+                                sendbytes.AddRange(Encoding.ASCII.GetBytes(UpgradePacket.Length.ToString()));
+                                sendbytes.Add((byte)MarkChars.NUL);
 
                                 //6.去除文件大小信息后的填充字节（NULL）
-                                while (sendbytes.Count < 131) sendbytes.Add(0);
+                                while (sendbytes.Count < 131) sendbytes.Add((byte)MarkChars.NUL);
 
                                 //7.CRC bytes
-                                ushort ICRCAMD = CRC16.CRC16Update(sendbytes.ToArray(), 3, 128);
-                                sendbytes.Add((byte)(ICRCAMD >> 8));
-                                sendbytes.Add((byte)(ICRCAMD));
+                                ushort ICRC = CRC16.CRC16Update(sendbytes.ToArray(), 3, 128);
+                                sendbytes.Add((byte)(ICRC >> 8));
+                                sendbytes.Add((byte)(ICRC));
 
                                 sendstatus = ProcessStatus.SEND_HDRPKT;
                             }
@@ -326,7 +323,7 @@ namespace DTU.Protocol
                                 sendbytes.Add((byte)nCounterNum);
 
                                 //3.1's complement block number
-                                sendbytes.Add((byte)(255 - (byte)nCounterNum));
+                                sendbytes.Add((byte)(255 - nCounterNum));
 
                                 int loopcur = UpgradePacket.Length - nRestSize;
                                 while ((loopcur - (nCounterNum - 1) * 1024 < nblockSize) && (loopcur - (nCounterNum - 1) * 1024 < nRestSize))
