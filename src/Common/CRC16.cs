@@ -14,7 +14,7 @@ namespace DTU.Common
         /// The reflected form of polynomial 0x1021, used by the table builder.
         /// </summary>
         private const ushort P = 0x8408;
-        private const ushort PPPINITFCCS16 = 0xFFFF;   /* Initial FCS value */
+        private const ushort PPPINITFCS16 = 0xFFFF;   /* Initial FCS value */
         /// <summary>
         /// Running the FCS over data followed by its complemented FCS, stored low byte first,
         /// always ends in this constant.
@@ -32,14 +32,14 @@ namespace DTU.Common
             // Copies the input and then drops pStartIndex leading bytes, so pLength counts from
             // pStartIndex and must fit in what remains.
             lByteArray.RemoveRange(0, pStartIndex);
-            ushort lFCS = PPPFCS16(PPPINITFCCS16, lByteArray.ToArray(), pLength);
+            ushort lFCS = PPPFCS16(PPPINITFCS16, lByteArray.ToArray(), pLength);
             return (ushort)(lFCS ^ 0xFFFF);
         }
 
         public static void TryFCS16(byte[] pCP, int pLength)
         {
             //Initialization check
-            ushort lFCS = PPPFCS16(PPPINITFCCS16, pCP, pLength);
+            ushort lFCS = PPPFCS16(PPPINITFCS16, pCP, pLength);
             //Complement
             lFCS ^= 0xFFFF;
             //Store Check Bit
@@ -49,7 +49,7 @@ namespace DTU.Common
 
             // Re-running the FCS over data plus the stored check bytes checks them against the
             // good-FCS residue.
-            lFCS = PPPFCS16(PPPINITFCCS16, pCP, pLength + 2);
+            lFCS = PPPFCS16(PPPINITFCS16, pCP, pLength + 2);
             if (lFCS == PPPGOODFCS16)
             {
                 Console.WriteLine(@"Good FCS");
