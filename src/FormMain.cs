@@ -47,7 +47,6 @@ namespace DTU
             InitializeComponent();
             LanguageService.InitiMultiLanguages(this);
             InitiParameters();
-            ParameterScheme test = new ParameterScheme();
         }
 
         /// <summary>
@@ -581,27 +580,27 @@ namespace DTU
 
 
                 //检查
-                JsonBase read = new FunctionResponse();
+                JsonBase function = new FunctionResponse();
 
-                if (!mDTUProtocol.AnalysisReadResponse(respondData, ref read))
+                if (!mDTUProtocol.AnalysisReadResponse(respondData, ref function))
                 {
                     msg = LanguageService.GetLanguageString("Execute function failed!");
                     return;
                 }
-                ShowMessage(DateTime.Now, CustomMessage.NOTE, read.GetJsonStr());
+                ShowMessage(DateTime.Now, CustomMessage.NOTE, function.GetJsonStr());
 
 
                 //检查并处理结果
-                if (((FunctionResponse)read).respond != new FunctionResponse().respond)
+                if (((FunctionResponse)function).respond != new FunctionResponse().respond)
                 {
                     msg = LanguageService.GetLanguageString("Execute function failed, unmatched response!");
                     return;
                 }
 
-                Dictionary<string, string> dic = ((FunctionResponse)read).data;
-                int code1 = ((FunctionResponse)read).code;
+                Dictionary<string, string> dic = ((FunctionResponse)function).data;
+                int responseCode = ((FunctionResponse)function).code;
 
-                switch (code1)
+                switch (responseCode)
                 {
                     case 200:
                         runningStatus = true;
@@ -609,15 +608,15 @@ namespace DTU
                         break;
                     case 400:
                         runningStatus = false;
-                        msg = string.Format("{0}: {1}", code1, LanguageService.GetLanguageString("Execute function failed!"));
+                        msg = string.Format("{0}: {1}", responseCode, LanguageService.GetLanguageString("Execute function failed!"));
                         break;
                     case 404:
                         runningStatus = false;
-                        msg = string.Format("{0}: {1}", code1, LanguageService.GetLanguageString("The function is not supported!"));
+                        msg = string.Format("{0}: {1}", responseCode, LanguageService.GetLanguageString("The function is not supported!"));
                         break;
                     default:
                         runningStatus = false;
-                        msg = string.Format("{0}: {1}", code1, LanguageService.GetLanguageString("Unknown function!"));
+                        msg = string.Format("{0}: {1}", responseCode, LanguageService.GetLanguageString("Unknown function!"));
                         break;
                 }
 
