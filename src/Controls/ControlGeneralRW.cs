@@ -43,20 +43,20 @@ namespace DTU.Controls
                     if (dataGridViewCmds.Rows[i].Cells[1] is DataGridViewComboBoxCell)
                     {
                         DataGridViewComboBoxCell cbb = dataGridViewCmds.Rows[i].Cells[1] as DataGridViewComboBoxCell;
-                        string s = data[item.Code].ToUpper();
-                        string ss = string.Empty;
+                        string val = data[item.Code].ToUpper();
+                        string matched = string.Empty;
                         for (int j = 0; j < cbb.Items.Count; j++)
                         {
-                            if (cbb.Items[j].ToString().ToUpper() == s)
+                            if (cbb.Items[j].ToString().ToUpper() == val)
                             {
-                                ss = cbb.Items[j].ToString();
+                                matched = cbb.Items[j].ToString();
                                 break;
                             }
                         }
-                        if (!string.IsNullOrEmpty(ss))
+                        if (!string.IsNullOrEmpty(matched))
                         {
-                            dataGridViewCmds.Rows[i].Cells[1].Tag = ss;
-                            dataGridViewCmds.Rows[i].Cells[1].Value = ss;
+                            dataGridViewCmds.Rows[i].Cells[1].Tag = matched;
+                            dataGridViewCmds.Rows[i].Cells[1].Value = matched;
                             dataGridViewCmds.Rows[i].Cells[1].Style.BackColor = Color.MistyRose;
                         }
                     }
@@ -91,8 +91,8 @@ namespace DTU.Controls
                 CommandItem item = dataGridViewCmds.Rows[i].Tag as CommandItem;
                 if (data.ContainsKey(item.Code))
                 {
-                    string tt = (dataGridViewCmds.Rows[i].Cells[1].Value ?? String.Empty).ToString();
-                    if (tt == data[item.Code])
+                    string val = (dataGridViewCmds.Rows[i].Cells[1].Value ?? String.Empty).ToString();
+                    if (val == data[item.Code])
                     {
                         dataGridViewCmds.Rows[i].Cells[1].Tag = data[item.Code];
                         dataGridViewCmds.Rows[i].Cells[1].Style.BackColor = Color.MistyRose;
